@@ -244,7 +244,7 @@ namespace EliteAddinHelper
         { 
             // Posting is asynchronous, so the BSTR is not freed here. It stays allocated after
             // this call returns.
-            PostMessage(_mainWindowHandle, (uint) Message.RequestSymbolsForSymbolList, Marshal.StringToBSTR(listName).ToInt32(), parentFrame);
+            PostMessage(_mainWindowHandle, (uint) Message.RequestSymbolsForSymbolList, Marshal.StringToBSTR(listName), parentFrame);
         }
 
         public static void OpenSubscriptionDialog(int addinId)
@@ -286,10 +286,10 @@ namespace EliteAddinHelper
 			int errorCode = -1;
             
 			// SendMessage is synchronous, so the receiver reads the BSTR before it is freed on the
-			// next line. The receiver must copy the text if it keeps it. ToInt32 passes the
-			// pointer in the int lParam.
+			// next line. The receiver must copy the text if it keeps it. The pointer
+			// itself goes in the IntPtr lParam, so it stays whole on a 64-bit machine.
 			IntPtr ptr = Marshal.StringToBSTR(str);
-            errorCode = SendMessage(_mainWindowHandle, (uint)Convert.ToInt64(message), addinID, ptr.ToInt32());
+            errorCode = SendMessage(_mainWindowHandle, (uint)Convert.ToInt64(message), addinID, ptr);
             Marshal.FreeBSTR(ptr);
 
             Trace.WriteLine("Message: " + message + "\nAddinID: " + addinID + "\nString: " + str + "\nError Code: " + errorCode + "\n\n");
@@ -312,7 +312,7 @@ namespace EliteAddinHelper
             int errorCode = -1;
             
 			IntPtr ptr = Marshal.StringToBSTR(str);
-            errorCode = SendMessage(frameHandle, (uint)Convert.ToInt64(message), addinID, ptr.ToInt32());
+            errorCode = SendMessage(frameHandle, (uint)Convert.ToInt64(message), addinID, ptr);
             Marshal.FreeBSTR(ptr);
 
             Trace.WriteLine("Message: " + message + "\nAddinID: " + addinID + "\nString: " + str + "\nError Code: " + errorCode + "\n\n");
