@@ -235,7 +235,10 @@ int32_t PeekMessage(MSG *msg, intptr_t hwnd, uint32_t filterMin, uint32_t filter
     if (remove & PM_REMOVE)
     {
         firstPosted = p->next;
-        lastPosted = firstPosted ? lastPosted : &firstPosted;
+        if (!firstPosted)
+        {
+            lastPosted = &firstPosted;
+        }
         free(p);
     }
     return 1;
