@@ -45,7 +45,7 @@ namespace EliteAddinHelper
         static extern private bool GetWindowRect(IntPtr hWnd, ref Rectangle lpRect);
 
         [DllImport("user32.dll", EntryPoint = "GetWindow")]
-        static extern private IntPtr GetWindow(IntPtr hWndChild, int hWndNewParent);
+        static extern private IntPtr GetWindow(IntPtr hWnd, int command);
       
         [DllImport("user32.dll", EntryPoint = "ScreenToClient")]
         static extern private bool ScreenToClient(IntPtr hWnd, ref Point lpPoint);
@@ -187,14 +187,14 @@ namespace EliteAddinHelper
 
             // The maximize bit is tested before the minimize bit, so a style with both set reports
             // Maximized. A style with neither reports Normal.
-            uint tmp = GetWindowLong(parent, GWL_STYLE);
+            uint style = GetWindowLong(parent, GWL_STYLE);
 
-            if ( ( tmp & WS_MAXIMIZE ) > 0L ) 
+            if ( ( style & WS_MAXIMIZE ) > 0L ) 
             { 
                 return FormWindowState.Maximized; 
             }
 
-            if ( ( tmp & WS_MINIMIZE ) > 0L ) 
+            if ( ( style & WS_MINIMIZE ) > 0L ) 
             { 
                 return FormWindowState.Minimized; 
             }
@@ -210,11 +210,11 @@ namespace EliteAddinHelper
         {
             IntPtr parent = GetParent(frame);
 
-            uint tmp = GetWindowLong(parent, GWL_STYLE);
+            uint style = GetWindowLong(parent, GWL_STYLE);
 
             // A parent with the WS_POPUP style counts as floating. Without it the add-in is
             // treated as docked.
-            return ( ( tmp & WS_POPUP ) > 0L );
+            return ( ( style & WS_POPUP ) > 0L );
         }
 
         /// <summary>
