@@ -289,7 +289,7 @@ namespace EliteAddinHelper
 			// next line. The receiver must copy the text if it keeps it. The pointer
 			// itself goes in the IntPtr lParam, so it stays whole on a 64-bit machine.
 			IntPtr ptr = Marshal.StringToBSTR(str);
-            errorCode = SendMessage(_mainWindowHandle, (uint)Convert.ToInt64(message), addinID, ptr);
+            errorCode = SendMessage(_mainWindowHandle, (uint)message, addinID, ptr);
             Marshal.FreeBSTR(ptr);
 
             Trace.WriteLine("Message: " + message + "\nAddinID: " + addinID + "\nString: " + str + "\nError Code: " + errorCode + "\n\n");
@@ -312,7 +312,7 @@ namespace EliteAddinHelper
             int errorCode = -1;
             
 			IntPtr ptr = Marshal.StringToBSTR(str);
-            errorCode = SendMessage(frameHandle, (uint)Convert.ToInt64(message), addinID, ptr);
+            errorCode = SendMessage(frameHandle, (uint)message, addinID, ptr);
             Marshal.FreeBSTR(ptr);
 
             Trace.WriteLine("Message: " + message + "\nAddinID: " + addinID + "\nString: " + str + "\nError Code: " + errorCode + "\n\n");
