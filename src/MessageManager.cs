@@ -282,14 +282,11 @@ namespace EliteAddinHelper
             Trace.WriteLine("Message Sent:  " + message.ToString() + "\nString Sent:  " + str);
             Trace.Unindent();
 
-			// -1 is returned only if SendMessage itself throws before assigning.
-			int errorCode = -1;
-            
 			// SendMessage is synchronous, so the receiver reads the BSTR before it is freed on the
 			// next line. The receiver must copy the text if it keeps it. The pointer
 			// itself goes in the IntPtr lParam, so it stays whole on a 64-bit machine.
 			IntPtr ptr = Marshal.StringToBSTR(str);
-            errorCode = SendMessage(_mainWindowHandle, (uint)message, addinID, ptr);
+            int errorCode = SendMessage(_mainWindowHandle, (uint)message, addinID, ptr);
             Marshal.FreeBSTR(ptr);
 
             Trace.WriteLine("Message: " + message + "\nAddinID: " + addinID + "\nString: " + str + "\nError Code: " + errorCode + "\n\n");
@@ -309,10 +306,8 @@ namespace EliteAddinHelper
             Trace.WriteLine("Message Sent:  " + message.ToString() + "\nString Sent:  " + str);
             Trace.Unindent();
             
-            int errorCode = -1;
-            
 			IntPtr ptr = Marshal.StringToBSTR(str);
-            errorCode = SendMessage(frameHandle, (uint)message, addinID, ptr);
+            int errorCode = SendMessage(frameHandle, (uint)message, addinID, ptr);
             Marshal.FreeBSTR(ptr);
 
             Trace.WriteLine("Message: " + message + "\nAddinID: " + addinID + "\nString: " + str + "\nError Code: " + errorCode + "\n\n");
