@@ -80,9 +80,9 @@ namespace EliteAddinHelper
         public readonly List<Received> Messages = new List<Received>();
 
         /// <summary>
-        /// The host's answers to GetTheme and GetTextSize: DARK and Larger.
+        /// The host's answers to GetTheme and GetTextSize.
         /// </summary>
-        public int Theme = 2, TextSize = 13;
+        public int Theme = (int)EliteAddinHelper.Theme.DARK, TextSize = (int)EliteAddinHelper.TextSize.Larger;
 
         /// <param name="log">Where each message that the host gets is printed</param>
         public Host(TextWriter log)
